@@ -12,7 +12,7 @@ namespace AlviDexLib
         /// <returns></returns>
         public static List<string> ParseALine(string separator, string aLine)
         {
-            // Any separator other than "," or ";" gives an empty list, not an error.
+            // Any separator other than ",", ";" or a tab gives an empty list, not an error.
             List<string> columns = new List<string>();   
             switch(separator)
             {
@@ -20,6 +20,8 @@ namespace AlviDexLib
                     return (columns = ParseLineByComma(aLine));
                 case ";":
                     return (columns = ParseLineBySemiColon(aLine));
+                case "\t":
+                    return (columns = ParseLineByTab(aLine));
                 default:
                     return columns;
             }
@@ -52,6 +54,16 @@ namespace AlviDexLib
             string newSemicolonStr = aLine.Replace("\"", "");
             return newSemicolonStr.Split(';').ToList();
 
+        }
+        /// <summary>
+        /// The line passed consists of tab separated values.  Separate them into the columns
+        /// </summary>
+        /// <param name="aLine"></param>
+        /// <returns></returns>
+        public static List<string> ParseLineByTab(string aLine)
+        {
+            string newTabStr = aLine.Replace("\"", "");
+            return newTabStr.Split('\t').ToList();
         }
     }
 }

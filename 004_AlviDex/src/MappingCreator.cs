@@ -13,7 +13,7 @@ namespace AlviDex
     public static class MappingCreator
     {
         public const string DBName = "RG3Mapping.db";
-        public const string JsonTableName = "tblInfoAsJson";
+        private const string JsonTableName = "tblInfoAsJson";
 
         /// <summary>
         /// Throws with a plain message when the map cannot make a cut list. The map's

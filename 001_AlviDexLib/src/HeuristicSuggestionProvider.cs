@@ -42,8 +42,9 @@ namespace AlviDexLib
 
             for (int col = 0; col < columnCount; col++)
             {
+                List<string> values = Values(body, col);
                 string headerText = haveHeader && col < rows[0].Count ? rows[0][col] : "";
-                string attribute = haveHeader ? AttributeFromHeader(headerText) : AttributeFromValues(Values(body, col));
+                string attribute = haveHeader ? AttributeFromHeader(headerText) : AttributeFromValues(values);
                 // Each attribute goes to the first column that reads as it, and only when the
                 // wizard offers it.
                 if (attribute == "" ||
@@ -58,7 +59,7 @@ namespace AlviDexLib
                     Attribute = attribute,
                     Name = headerText != "" ? headerText : attribute
                 });
-                if (attribute == "LENGTH" && LooksMetric(Values(body, col)))
+                if (attribute == "LENGTH" && LooksMetric(values))
                 {
                     suggestion.ApparentUnits = "millimeters";
                 }

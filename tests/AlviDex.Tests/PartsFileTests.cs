@@ -27,12 +27,12 @@ namespace AlviDex.Tests
         [Fact]
         public void GetColumnsForEachRowLeavesOtherSeparatorsAndSkippedFilesEmpty()
         {
-            var tabs = new PartsFileParts { separator = "\t" };
-            tabs.PartsFileRows.Add("a\tb");
-            tabs.GetColumnsForEachRow();
-            tabs.FindTheMaximumColumns();
-            Assert.Empty(tabs.ColumnsForEachRow);
-            Assert.Equal(0, tabs.MaxColumns);
+            var pipes = new PartsFileParts { separator = "|" };
+            pipes.PartsFileRows.Add("a|b");
+            pipes.GetColumnsForEachRow();
+            pipes.FindTheMaximumColumns();
+            Assert.Empty(pipes.ColumnsForEachRow);
+            Assert.Equal(0, pipes.MaxColumns);
 
             var allSkipped = new PartsFileParts { RowsToSkip = 3 };
             allSkipped.PartsFileRows.Add("a,b");

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 
 namespace AlviDexLib
 {
@@ -35,12 +36,9 @@ namespace AlviDexLib
         public static List<string> ParseLineByComma(string aLine)
         {
             List<string> columns = new List<string>();
-            // Every double quote is removed before splitting, so a quoted field that contains the
-            // separator is still split into several columns.
-            string newCommaStr = aLine.Replace("\"", "");
-            // For example, a,"b",,c gives ["a","b","","c"]. Empty fields are kept, so the column
-            // positions stay the same.
-            return newCommaStr.Split(',').ToList();
+            // For example, a,"b",,c gives ["a","b","","c"] and "b,c",d gives ["b,c","d"]. Empty
+            // fields are kept, so the column positions stay the same.
+            return SplitOutsideQuotes(aLine, ',');
 
         }
         /// <summary>
@@ -51,8 +49,7 @@ namespace AlviDexLib
         public static List<string> ParseLineBySemiColon(string aLine)
         {
             List<string> columns = new List<string>();
-            string newSemicolonStr = aLine.Replace("\"", "");
-            return newSemicolonStr.Split(';').ToList();
+            return SplitOutsideQuotes(aLine, ';');
 
         }
         /// <summary>
@@ -62,8 +59,39 @@ namespace AlviDexLib
         /// <returns></returns>
         public static List<string> ParseLineByTab(string aLine)
         {
-            string newTabStr = aLine.Replace("\"", "");
-            return newTabStr.Split('\t').ToList();
+            return SplitOutsideQuotes(aLine, '\t');
+        }
+        /// <summary>
+        /// Splits at each separator outside a quoted field, so a quoted field keeps the separators
+        /// it holds. A field is quoted when it starts with a double quote; every double quote is
+        /// dropped from the values.
+        /// </summary>
+        private static List<string> SplitOutsideQuotes(string aLine, char separator)
+        {
+            List<string> columns = new List<string>();
+            StringBuilder column = new StringBuilder();
+            bool quotedField = false;
+            bool inQuotes = false;
+            foreach (char c in aLine)
+            {
+                if (c == '"')
+                {
+                    quotedField = quotedField || column.Length == 0;
+                    inQuotes = quotedField && !inQuotes;
+                }
+                else if (c == separator && !inQuotes)
+                {
+                    columns.Add(column.ToString());
+                    column.Clear();
+                    quotedField = false;
+                }
+                else
+                {
+                    column.Append(c);
+                }
+            }
+            columns.Add(column.ToString());
+            return columns;
         }
     }
 }

@@ -45,6 +45,8 @@ namespace AlviDex.Tests
         {
             Assert.Equal(new[] { "a", "b", "", "c" }, ParseLine.ParseALine(",", "a,\"b\",,c"));
             Assert.Equal(new[] { "a", "b;c" }, ParseLine.ParseALine(",", "a,\"b;c\""));
+            Assert.Equal(new[] { "Panel, left", "2", "30.5" }, ParseLine.ParseALine(",", "\"Panel, left\",2,30.5"));
+            Assert.Equal(new[] { "Shelf 12 wide", "2" }, ParseLine.ParseALine(",", "Shelf 12\" wide,2"));
             Assert.Equal(new[] { "a", "b", "c" }, ParseLine.ParseALine(";", "a;\"b\";c"));
             Assert.Equal(new[] { "Side panel", "2", "", "30.5" }, ParseLine.ParseALine("\t", "\"Side panel\"\t2\t\t30.5"));
             Assert.Empty(ParseLine.ParseALine("|", "a|b"));

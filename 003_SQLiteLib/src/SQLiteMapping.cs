@@ -126,9 +126,8 @@ namespace SQLiteLib
         }
 
         /// <summary>
-        /// Reads only from tblInfoAsJson, whatever table name was used when saving. Read's result
-        /// is ignored, so when no row matches, reading column 0 throws instead of returning empty
-        /// text.
+        /// Reads only from tblInfoAsJson, whatever table name was used when saving. When no row
+        /// matches, the text is empty.
         /// </summary>
         static public string GetInstanceStoredAsJson(string DBFullPath, string instanceName)
         {
@@ -139,8 +138,7 @@ namespace SQLiteLib
             SQLComm.CommandText = sqlCmd;
             SQLComm.Parameters.AddWithValue("@InstanceName", instanceName ?? "");
             SQLiteDataReader SQLreader = SQLComm.ExecuteReader();
-            SQLreader.Read();
-            string jsonText = SQLreader[0].ToString();
+            string jsonText = SQLreader.Read() ? SQLreader[0].ToString() : "";
             SQLreader.Close();
             SQLConn.Close();
             return jsonText;
@@ -168,7 +166,7 @@ namespace SQLiteLib
         /// <summary>
         /// Replaces all rows with the given list; an empty list leaves the table empty. Positions
         /// are 1-based, so ["A","B"] stores A=1, B=2. A repeated name breaks the primary key on
-        /// insert after earlier rows are already written.
+        /// insert, and the rows written so far are rolled back, so the table stays as it was.
         /// </summary>
         static public string UpDateGroupByTable(string DBPath, System.Collections.Generic.List<string> GroupBy)
         {
@@ -176,10 +174,11 @@ namespace SQLiteLib
 
             SQLiteConnection SQLConn = new SQLiteConnection("Data Source=" + DBPath);
             SQLConn.Open();
+            SQLiteTransaction transaction = SQLConn.BeginTransaction();
             System.Data.Common.DbCommand SQLComm = (System.Data.Common.DbCommand)SQLConn.CreateCommand();
             SQLComm.CommandText = "DELETE FROM " + tableName;
             SQLComm.ExecuteNonQuery();
-            if (GroupBy.Count < 1) { SQLConn.Close(); return "Done."; }
+            if (GroupBy.Count < 1) { transaction.Commit(); SQLConn.Close(); return "Done."; }
 
             string SQLCmd = "INSERT INTO " + tableName + " ([ColumnName], OrderBy)";
             string SQLCmd2 = "";
@@ -195,9 +194,10 @@ namespace SQLiteLib
                 SQLComm2.Parameters.AddWithValue("@ColumnName", GroupBy[i] ?? "");
                 string str = SQLCmd + SQLCmd2;
                 SQLComm2.CommandText = str;
-                SQLComm2.ExecuteNonQuery();
+                try { SQLComm2.ExecuteNonQuery(); } catch { transaction.Rollback(); SQLConn.Close(); throw; }
             }
 
+            transaction.Commit();
             SQLConn.Close();
             return "Done.";
         }

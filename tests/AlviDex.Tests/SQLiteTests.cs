@@ -65,7 +65,7 @@ namespace AlviDex.Tests
             Assert.Equal("{\"v\":3}", SQLiteMapping.GetInstanceStoredAsJson(db, "A"));
             Assert.Equal("{\"v\":2}", SQLiteMapping.GetInstanceStoredAsJson(db, "B"));
             Assert.Equal(new[] { "2" }, Query(db, "SELECT COUNT(*) FROM tblInfoAsJson"));
-            Assert.ThrowsAny<InvalidOperationException>(() => SQLiteMapping.GetInstanceStoredAsJson(db, "C"));
+            Assert.Equal("", SQLiteMapping.GetInstanceStoredAsJson(db, "C"));
         }
 
         [Fact]

@@ -22,12 +22,12 @@ namespace AlviDexLib
         private static MappingSuggestion Suggest(MappingSuggestionRequest request)
         {
             MappingSuggestion suggestion = new MappingSuggestion();
-            // Blank lines are dropped and lines trimmed before splitting, as the wizard reads the
-            // file, so the column numbers and rows to skip match its own.
+            // Blank lines are dropped before splitting, as the wizard reads the file, so the column
+            // numbers and rows to skip match its own. Lines are not trimmed: a leading tab is an
+            // empty first column.
             string separator = request.Delimiter == "semicolon" ? ";" : request.Delimiter == "tab" ? "\t" : ",";
             List<List<string>> rows = request.Sample.Split('\n')
-                .Select(l => l.Trim())
-                .Where(l => l != "")
+                .Where(l => l.Trim() != "")
                 .Select(l => ParseLine.ParseALine(separator, l).Select(c => c.Trim()).ToList())
                 .ToList();
             if (rows.Count == 0)

@@ -125,7 +125,7 @@ namespace AlviDex
             foreach (string line in File.ReadAllLines(this.partsFilePath).Where(l => l.Trim() != "")
                                         .Skip(converter.otherMappingParms.PartsFileRowsToSkip))
             {
-                string partDesc = ParseLine.ParseALine(map.Separator, line.Trim()).ElementAtOrDefault(map.PartDescCol - 1)?.Trim();
+                string partDesc = ParseLine.ParseALine(map.Separator, line).ElementAtOrDefault(map.PartDescCol - 1)?.Trim();
                 if (string.IsNullOrEmpty(partDesc) || converter.PartsCriteriaDT.Rows.Find(partDesc) != null)
                     continue;
 

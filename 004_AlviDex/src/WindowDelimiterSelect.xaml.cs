@@ -34,7 +34,9 @@ namespace AlviDex
         {
             var lb = sender as ListBox;
             ListBoxItem lbi = lb.SelectedItem as ListBoxItem;
-            SelectedDelimiter = lbi.Tag as string;
+            // A Ctrl-click clears the selection; the last selected Tag is kept.
+            if (lbi != null)
+                SelectedDelimiter = lbi.Tag as string;
         }
     }
 }

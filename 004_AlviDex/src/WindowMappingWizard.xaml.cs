@@ -70,8 +70,8 @@ namespace AlviDex
 
             // Blank and whitespace-only lines are dropped before sniffing and parsing, so
             // parsedRows indices don't line up with rawLines. The suggestion sample is built from
-            // rawLines instead.
-            var contentLines = this.rawLines.Select(l => l.Trim()).Where(l => l != "").ToList();
+            // rawLines instead. Lines are not trimmed: a leading tab is an empty first column.
+            var contentLines = this.rawLines.Where(l => l.Trim() != "").ToList();
             this.separator = SniffSeparator(contentLines);
             this.parsedRows = contentLines.Select(l => this.Split(l)).ToList();
             // The widest row sets the column count, so a column that appears only in some ragged
@@ -338,7 +338,8 @@ namespace AlviDex
 
         /// <summary>
         /// Pre-fills the per-column choices from a suggestion. Anything the
-        /// suggestion doesn't mention stays DO NOT MAP. Columns outside this
+        /// suggestion doesn't mention, or maps to an attribute the wizard
+        /// doesn't offer, stays DO NOT MAP. Columns outside this
         /// file are ignored; the user sees and can change every one of them
         /// on the following steps.
         /// </summary>
@@ -357,7 +358,8 @@ namespace AlviDex
 
             // Suggested column numbers are 1-based. If the same column appears twice, the later
             // entry wins.
-            foreach (var column in suggestion.Columns.Where(c => c.Column >= 1 && c.Column <= this.columnCount))
+            foreach (var column in suggestion.Columns.Where(c => c.Column >= 1 && c.Column <= this.columnCount
+                                                                 && this.attributeOptions.Contains(c.Attribute)))
             {
                 this.choices[column.Column - 1].Attribute = column.Attribute;
                 this.choices[column.Column - 1].Name = column.Name;

@@ -50,6 +50,14 @@ namespace AlviDex.Tests
         }
 
         [Fact]
+        public void TabRowsWithAnEmptyFirstColumnKeepTheirColumns()
+        {
+            var lines = new List<string> { "Kitchen\tSide\t2\t812.5", "\tShelf\t3\t540", "\tTop\t1\t1200" };
+
+            Assert.Equal("1 PART DESC [PART DESC]; 3 QUANTITY [QUANTITY]; 4 LENGTH [LENGTH]", Describe(Suggest("\t", lines, null)));
+        }
+
+        [Fact]
         public void AttributesOutsideTheVocabularyAreNotSuggested()
         {
             var lines = new List<string> { "Description,Qty,Length", "Side,2,30.5" };

@@ -28,14 +28,14 @@ namespace SQLiteLib
         {
             SQLiteConnection SQLConn = new SQLiteConnection("Data Source=" + DBPath + @"\" + DBName);
             SQLConn.Open();
-            System.Data.Common.DbCommand SQLComm = (System.Data.Common.DbCommand)SQLConn.CreateCommand();
+            SQLiteCommand SQLComm = SQLConn.CreateCommand();
             SQLComm.CommandText = "DROP TABLE IF EXISTS " + tableName;
             SQLComm.ExecuteNonQuery();
 
             // InstanceName is the primary key, so each saved setting has at most one row.
             string SQLCmd = "create table " + tableName + "(InstanceName Text PRIMARY KEY NOT NULL UNIQUE,";
             SQLCmd += " JsonText TEXT Default '')";
-            System.Data.Common.DbCommand SQLComm2 = (System.Data.Common.DbCommand)SQLConn.CreateCommand();
+            SQLiteCommand SQLComm2 = SQLConn.CreateCommand();
             SQLComm2.CommandText = SQLCmd;
             SQLComm2.ExecuteNonQuery();
             SQLConn.Close();
@@ -149,14 +149,14 @@ namespace SQLiteLib
 
             SQLiteConnection SQLConn = new SQLiteConnection("Data Source=" + DBPath);
             SQLConn.Open();
-            System.Data.Common.DbCommand SQLComm = (System.Data.Common.DbCommand)SQLConn.CreateCommand();
+            SQLiteCommand SQLComm = SQLConn.CreateCommand();
             SQLComm.CommandText = "DROP TABLE IF EXISTS " + tableName;
             SQLComm.ExecuteNonQuery();
 
             string SQLCmd = "create table " + tableName + " ([ColumnName] TEXT PRIMARY KEY NOT NULL UNIQUE,";
             // OrderBy defaults to 0; UpDateGroupByTable writes 1-based positions.
             SQLCmd += " [OrderBy] INT default 0);";
-            System.Data.Common.DbCommand SQLComm2 = (System.Data.Common.DbCommand)SQLConn.CreateCommand();
+            SQLiteCommand SQLComm2 = SQLConn.CreateCommand();
             SQLComm2.CommandText = SQLCmd;
             SQLComm2.ExecuteNonQuery();
             SQLConn.Close();
@@ -175,7 +175,7 @@ namespace SQLiteLib
             SQLiteConnection SQLConn = new SQLiteConnection("Data Source=" + DBPath);
             SQLConn.Open();
             SQLiteTransaction transaction = SQLConn.BeginTransaction();
-            System.Data.Common.DbCommand SQLComm = (System.Data.Common.DbCommand)SQLConn.CreateCommand();
+            SQLiteCommand SQLComm = SQLConn.CreateCommand();
             SQLComm.CommandText = "DELETE FROM " + tableName;
             SQLComm.ExecuteNonQuery();
             if (GroupBy.Count < 1) { transaction.Commit(); SQLConn.Close(); return "Done."; }

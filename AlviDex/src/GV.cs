@@ -11,8 +11,7 @@ namespace AlviDex
             string exec = System.Reflection.Assembly.GetExecutingAssembly().Location;
             // Uses the file version resource, not AssemblyVersion; null if the file has none.
             FileVersionInfo info = FileVersionInfo.GetVersionInfo(exec);
-            string version = info.FileVersion;
-            return version;
+            return info.FileVersion;
         }
 
         public static DataTable PassAroundDataTable = new DataTable();

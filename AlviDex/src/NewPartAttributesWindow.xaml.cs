@@ -53,7 +53,6 @@ namespace AlviDex
 
         private void RunAtStartUp()
         {
-            PartsCriteriaDT = new DataTable();
             PartsCriteriaDT = GV.PassAroundDataTable;
             dv = new DataView(PartsCriteriaDT);
             if (!EditAttributesOnly)
@@ -62,8 +61,7 @@ namespace AlviDex
             }
             // The brackets let column names with spaces work. PartsCriteriaColumnName must name a
             // column of the table before the tick fires.
-            string sort = "[" + PartsCriteriaColumnName + "] Asc";
-            dv.Sort = sort;
+            dv.Sort = "[" + PartsCriteriaColumnName + "] Asc";
 
             DGPartsCriteria.ItemsSource = "";
             DGPartsCriteria.ItemsSource = dv;

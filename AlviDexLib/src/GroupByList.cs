@@ -10,12 +10,10 @@ namespace AlviDexLib
         public List<GroupByItem> groupByList { get; set; }
 
         /// <summary>
-        /// The list passed in is kept as it is, not copied. The new list made just before it is
-        /// replaced at once.
+        /// The list passed in is kept as it is, not copied.
         /// </summary>
         public GroupByList(List<GroupByItem> groupByList)
         {
-            this.groupByList = new List<GroupByItem>();
             this.groupByList = groupByList;
         }
 

@@ -14,17 +14,16 @@ namespace AlviDexLib
         public static List<string> ParseALine(string separator, string aLine)
         {
             // Any separator other than ",", ";" or a tab gives an empty list, not an error.
-            List<string> columns = new List<string>();   
             switch(separator)
             {
                 case ",":
-                    return (columns = ParseLineByComma(aLine));
+                    return ParseLineByComma(aLine);
                 case ";":
-                    return (columns = ParseLineBySemiColon(aLine));
+                    return ParseLineBySemiColon(aLine);
                 case "\t":
-                    return (columns = ParseLineByTab(aLine));
+                    return ParseLineByTab(aLine);
                 default:
-                    return columns;
+                    return new List<string>();
             }
         }
 
@@ -35,7 +34,6 @@ namespace AlviDexLib
         /// <returns></returns>
         public static List<string> ParseLineByComma(string aLine)
         {
-            List<string> columns = new List<string>();
             // For example, a,"b",,c gives ["a","b","","c"] and "b,c",d gives ["b,c","d"]. Empty
             // fields are kept, so the column positions stay the same.
             return SplitOutsideQuotes(aLine, ',');
@@ -48,7 +46,6 @@ namespace AlviDexLib
         /// <returns></returns>
         public static List<string> ParseLineBySemiColon(string aLine)
         {
-            List<string> columns = new List<string>();
             return SplitOutsideQuotes(aLine, ';');
 
         }

@@ -15,14 +15,12 @@ namespace SQLiteLib
         /// </summary>
         static public string CreatePartsCutListDataBaseFile(string FullDBFilePath)
         {
-            string DBFile = FullDBFilePath;
-
-            if (File.Exists(DBFile))
+            if (File.Exists(FullDBFilePath))
             {
-                File.Delete(DBFile);
+                File.Delete(FullDBFilePath);
             }
-            SQLiteConnection.CreateFile(DBFile);
-            return DBFile + " has been created.";
+            SQLiteConnection.CreateFile(FullDBFilePath);
+            return FullDBFilePath + " has been created.";
         }
 
         /// <summary>
@@ -37,11 +35,9 @@ namespace SQLiteLib
             SQLiteCommand SQLComm = SQLConn.CreateCommand();
             SQLComm.CommandText = "DROP TABLE IF EXISTS tblCutList";
             SQLComm.ExecuteNonQuery();
-            string SQLCmd = "";
             foreach (CutListGenerationColDef c in cutListTableGen.cutListTableColDefs)
             {
-                SQLCmd = c.SqlStart + c.ColumnName + c.SqlEnd;
-                SQLComm.CommandText = SQLCmd;
+                SQLComm.CommandText = c.SqlStart + c.ColumnName + c.SqlEnd;
                 SQLComm.ExecuteNonQuery();
             }
             SQLConn.Close();

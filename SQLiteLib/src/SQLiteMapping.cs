@@ -60,8 +60,7 @@ namespace SQLiteLib
             SQLComm.Parameters.AddWithValue("@InstanceName", InstanceName ?? "");
             SQLComm.Parameters.AddWithValue("@JsonText", JsonText ?? "");
 
-            string SQLStr = "";
-            SQLStr = "SELECT COUNT(*) FROM " + tableName +
+            string SQLStr = "SELECT COUNT(*) FROM " + tableName +
                         " WHERE InstanceName = @InstanceName";
             SQLComm.CommandText = SQLStr;
             // ExecuteScalar returns a boxed long for COUNT(*), hence the conversion.
@@ -80,9 +79,8 @@ namespace SQLiteLib
             SQLStr = "INSERT INTO " + tableName + " (InstanceName, JsonText)";
             string SQLStr2 = " VALUES (@InstanceName,";
             SQLStr2 += "@JsonText)";
-            string SQLCmd = SQLStr + SQLStr2;
 
-            SQLComm.CommandText = SQLCmd;
+            SQLComm.CommandText = SQLStr + SQLStr2;
             SQLComm.ExecuteNonQuery();
             SQLConn.Close();
             return "Done.";
@@ -110,10 +108,8 @@ namespace SQLiteLib
             SQLComm.CommandText = SQLCmd;
             SQLComm.ExecuteNonQuery();
 
-            int count = 2;
-            // The overwrite makes count equal the column total; with one column the loop runs zero
-            // times.
-            count = pcDef.PartCriteriaColumns.Count;
+            // With one column the loop runs zero times.
+            int count = pcDef.PartCriteriaColumns.Count;
             for (int i = 1; i < count; i++)
             {
                 SQLCmd = "ALTER TABLE " + EntireTableName + " "
@@ -134,8 +130,7 @@ namespace SQLiteLib
             SQLiteConnection SQLConn = new SQLiteConnection("Data Source=" + DBFullPath);
             SQLConn.Open();
             SQLiteCommand SQLComm = SQLConn.CreateCommand();
-            string sqlCmd = "SELECT JSONTEXT FROM tblInfoAsJson WHERE INSTANCENAME = @InstanceName";
-            SQLComm.CommandText = sqlCmd;
+            SQLComm.CommandText = "SELECT JSONTEXT FROM tblInfoAsJson WHERE INSTANCENAME = @InstanceName";
             SQLComm.Parameters.AddWithValue("@InstanceName", instanceName ?? "");
             SQLiteDataReader SQLreader = SQLComm.ExecuteReader();
             string jsonText = SQLreader.Read() ? SQLreader[0].ToString() : "";
@@ -181,19 +176,17 @@ namespace SQLiteLib
             if (GroupBy.Count < 1) { transaction.Commit(); SQLConn.Close(); return "Done."; }
 
             string SQLCmd = "INSERT INTO " + tableName + " ([ColumnName], OrderBy)";
-            string SQLCmd2 = "";
             int count = GroupBy.Count;
 
             for (int i = 0; i < count; i++)
             {
-                SQLCmd2 = " VALUES (@ColumnName,";
+                string SQLCmd2 = " VALUES (@ColumnName,";
                 // The position is written into the SQL as a number; only the column name is bound
                 // as a parameter.
                 SQLCmd2  += ((i+1).ToString()) + ")";
                 SQLiteCommand SQLComm2 = new SQLiteCommand(SQLConn);
                 SQLComm2.Parameters.AddWithValue("@ColumnName", GroupBy[i] ?? "");
-                string str = SQLCmd + SQLCmd2;
-                SQLComm2.CommandText = str;
+                SQLComm2.CommandText = SQLCmd + SQLCmd2;
                 try { SQLComm2.ExecuteNonQuery(); } catch { transaction.Rollback(); SQLConn.Close(); throw; }
             }
 

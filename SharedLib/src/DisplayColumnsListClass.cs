@@ -14,7 +14,6 @@ namespace SharedLib
         /// <param name="displayColumnsList"></param>
         public DisplayColumnsList(List<DisplayColumnItem> displayColumnsList)
         {
-            this.displayColumnsList = new List<DisplayColumnItem>();
             // The list passed in is stored as it is, not copied, so later changes through either
             // reference are seen by both. A null argument leaves displayColumnsList null and the
             // query methods will throw.
@@ -34,12 +33,8 @@ namespace SharedLib
         /// </summary>
         public List<DisplayColumnItem> ColumnsToDisplayInOrder()
         {
-            List<DisplayColumnItem> columnsToDisplayInOrder = new List<DisplayColumnItem>();
-
             // Return the columns where displayCOlumn = true
-            var columnsInOrder = displayColumnsList.Where(DisplayColumnItem => DisplayColumnItem.DisplayColumn == true).OrderBy(DisplayColumnItem => DisplayColumnItem.DisplayOrder).ToList();
-
-            return columnsInOrder;
+            return displayColumnsList.Where(DisplayColumnItem => DisplayColumnItem.DisplayColumn == true).OrderBy(DisplayColumnItem => DisplayColumnItem.DisplayOrder).ToList();
         }
 
         /// <summary>
@@ -47,12 +42,8 @@ namespace SharedLib
         /// </summary>
         public List<DisplayColumnItem> ColumnsToHide()
         {
-            List<DisplayColumnItem> columnsToHide = new List<DisplayColumnItem>();
-
             // Hidden items come back in list order, not sorted by DisplayOrder.
-            var hideColumns = displayColumnsList.Where(DisplayColumnItem => DisplayColumnItem.DisplayColumn == false).ToList();
-
-            return hideColumns;
+            return displayColumnsList.Where(DisplayColumnItem => DisplayColumnItem.DisplayColumn == false).ToList();
         }
 
         /// <summary>
@@ -115,8 +106,6 @@ namespace SharedLib
         /// </summary>
         public DisplayColumnItem GetDisplayColumnItemByColumnName(string columnName)
         {
-            DisplayColumnItem dciToReturn = new DisplayColumnItem();
-
             foreach (DisplayColumnItem displayColumnItemIn in displayColumnsList)
             {
                 // If we found the matching one
@@ -126,7 +115,7 @@ namespace SharedLib
                 }
             }
 
-            return dciToReturn;
+            return new DisplayColumnItem();
         }
     }
 

@@ -553,7 +553,7 @@ namespace AlviDex
             // The database is created in the parts file's own folder.
             string folder = Path.GetDirectoryName(this.partsFilePath);
 
-            if (File.Exists(Path.Combine(folder, "RG3Mapping.db")))
+            if (File.Exists(Path.Combine(folder, MappingCreator.DBName)))
             {
                 var confirm = MessageBox.Show(
                     "This folder already has an RG3Mapping.db. Creating a new mapping REPLACES it "
